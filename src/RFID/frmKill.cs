@@ -1,0 +1,9 @@
+namespace RFID
+{
+	public class frmKill : System.Windows.Forms.Form
+	{
+		public frmKill( string tag )
+		{
+		}
+	}
+}

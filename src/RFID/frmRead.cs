@@ -1,0 +1,9 @@
+namespace RFID
+{
+	public class frmRead : System.Windows.Forms.Form
+	{
+		public frmRead( string tag )
+		{
+		}
+	}
+}

@@ -1,0 +1,162 @@
+// Stand-in for the handheld's UHF RFID module and its driver. The tags that it "sees" come from a
+// text file, one tag a line: the RESERVED (kill and access password), EPC, TID and USER banks in
+// hex, separated by a space. Its path is RFID_FIELD, else field.txt beside this assembly.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+namespace NRfidApi
+{
+	public enum RFID_RESULT { SUCCESS, INVALID_HANDLE, INVALID_PARAMETER, NO_TAG, ACCESS_DENIED }
+	public enum SESSION_TYPE { SESSION0, SESSION1, SESSION2, SESSION3 }
+	public enum INVENTORIED_STATE { A, B, AB }
+	public enum RFID_READ_TYPE { AIR }
+	public enum RFID_CALLBACK_TYPE { TAG_READ_DATA_EVENT, REPLY_EVENT }
+
+	public struct RFIDCALLBACKDATA
+	{
+		public RFID_CALLBACK_TYPE CallbackType;
+		public int wParam;
+		public int lParam;
+	}
+
+	public delegate void RfidCallbackProc( RFIDCALLBACKDATA cbData );
+
+	public class RfidApi
+	{
+		private class Tag
+		{
+			public string[] banks;
+		}
+
+		public SESSION_TYPE Session { get; set; } = SESSION_TYPE.SESSION1;
+		public INVENTORIED_STATE InventoryTarget { get; set; } = INVENTORIED_STATE.AB;
+		public uint QValue { get; set; } = 4;
+		public uint PowerLevel { get; set; }
+		public uint MaxPwr { get { return 300; } }
+
+		private bool powered = false;
+		/// <summary>The field while the reader is open, else null.</summary>
+		private List<Tag> tags = null;
+		private RfidCallbackProc callback = null;
+		private Thread inventory = null;
+		private volatile bool running = false;
+		private string reply = string.Empty;
+
+		public RFID_RESULT PowerOn( )
+		{
+			powered = true;
+			return RFID_RESULT.SUCCESS;
+		}
+
+		public RFID_RESULT PowerOff( )
+		{
+			powered = false;
+			return RFID_RESULT.SUCCESS;
+		}
+
+		public RFID_RESULT Open( )
+		{
+			if ( powered == false ) return RFID_RESULT.INVALID_HANDLE;
+
+			string path = Environment.GetEnvironmentVariable( "RFID_FIELD" )
+				?? Path.Combine( Path.GetDirectoryName( typeof( RfidApi ).Assembly.Location ), "field.txt" );
+			try
+			{
+				tags = new List<Tag>();
+				foreach ( string line in File.ReadAllLines( path ) )
+				{
+					if ( line.Trim().Length > 0 ) tags.Add( new Tag { banks = line.Trim().ToUpperInvariant().Split( ' ' ) } );
+				}
+			}
+			catch ( Exception )
+			{
+				tags = null;
+				return RFID_RESULT.INVALID_HANDLE;
+			}
+			return RFID_RESULT.SUCCESS;
+		}
+
+		public RFID_RESULT Close( )
+		{
+			tags = null;
+			return RFID_RESULT.SUCCESS;
+		}
+
+		public void SetCallback( RfidCallbackProc proc )
+		{
+			callback = proc;
+		}
+
+		/// <summary>
+		/// Starts inventory rounds, about every 100 ms, that report each tag in the field (only the
+		/// one named by epc when it is not null) until Stop. The stand-in does not use the flag.
+		/// </summary>
+		public RFID_RESULT ReadEpc( bool flag, RFID_READ_TYPE type, string epc )
+		{
+			if ( tags == null ) return RFID_RESULT.INVALID_HANDLE;
+
+			List<Tag> field = tags;
+			running = true;
+			inventory = new Thread( ( ) =>
+			{
+				while ( running )
+				{
+					foreach ( Tag tag in field )
+					{
+						if ( epc == null || string.Equals( tag.banks[ 1 ], epc, StringComparison.OrdinalIgnoreCase ) )
+							Report( RFID_CALLBACK_TYPE.TAG_READ_DATA_EVENT, tag.banks[ 1 ] );
+					}
+					Thread.Sleep( 100 );
+				}
+				Report( RFID_CALLBACK_TYPE.REPLY_EVENT, "Multi Read Stop" );
+			} );
+			inventory.IsBackground = true;
+			inventory.Start();
+			return RFID_RESULT.SUCCESS;
+		}
+
+		public bool IsRunning( )
+		{
+			return running;
+		}
+
+		/// <summary>Ends the inventory rounds; the last callback then reports "Multi Read Stop".</summary>
+		public RFID_RESULT Stop( )
+		{
+			if ( tags == null ) return RFID_RESULT.INVALID_HANDLE;
+
+			running = false;
+			if ( inventory != null ) inventory.Join();
+			inventory = null;
+			return RFID_RESULT.SUCCESS;
+		}
+
+		/// <summary>
+		/// Writes the text of the reply that the callback announced into buffer, in place, then '\0'.
+		/// </summary>
+		public RFID_RESULT GetResult( string buffer, RFID_CALLBACK_TYPE type, int wParam, int lParam )
+		{
+			return Fill( buffer, reply );
+		}
+
+		private void Report( RFID_CALLBACK_TYPE type, string text )
+		{
+			reply = text;
+			if ( callback != null ) callback( new RFIDCALLBACKDATA { CallbackType = type } );
+		}
+
+		private static unsafe RFID_RESULT Fill( string buffer, string text )
+		{
+			if ( text.Length >= buffer.Length ) return RFID_RESULT.INVALID_PARAMETER;
+
+			fixed ( char* p = buffer )
+			{
+				for ( int i = 0; i < text.Length; i++ ) p[ i ] = text[ i ];
+				p[ text.Length ] = '\0';
+			}
+			return RFID_RESULT.SUCCESS;
+		}
+	}
+}
