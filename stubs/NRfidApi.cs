@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace NRfidApi
@@ -13,6 +14,7 @@ namespace NRfidApi
 	public enum INVENTORIED_STATE { A, B, AB }
 	public enum RFID_READ_TYPE { AIR }
 	public enum RFID_CALLBACK_TYPE { TAG_READ_DATA_EVENT, REPLY_EVENT }
+	public enum MEMORY_BANK { RESERVED, EPC, TID, USER }
 
 	public struct RFIDCALLBACKDATA
 	{
@@ -91,7 +93,7 @@ namespace NRfidApi
 
 		/// <summary>
 		/// Starts inventory rounds, about every 100 ms, that report each tag in the field (only the
-		/// one named by epc when it is not null) until Stop. The stand-in does not use the flag.
+		/// one named by epc when it is given) until Stop. The stand-in does not use the flag.
 		/// </summary>
 		public RFID_RESULT ReadEpc( bool flag, RFID_READ_TYPE type, string epc )
 		{
@@ -105,7 +107,7 @@ namespace NRfidApi
 				{
 					foreach ( Tag tag in field )
 					{
-						if ( epc == null || string.Equals( tag.banks[ 1 ], epc, StringComparison.OrdinalIgnoreCase ) )
+						if ( Sees( tag, epc ) )
 							Report( RFID_CALLBACK_TYPE.TAG_READ_DATA_EVENT, tag.banks[ 1 ] );
 					}
 					Thread.Sleep( 100 );
@@ -139,6 +141,42 @@ namespace NRfidApi
 		public RFID_RESULT GetResult( string buffer, RFID_CALLBACK_TYPE type, int wParam, int lParam )
 		{
 			return Fill( buffer, reply );
+		}
+
+		/// <summary>
+		/// Reads count words from offset of the bank as hex text into buffer, in place, then '\0'.
+		/// </summary>
+		public RFID_RESULT ReadMemory( string epc, MEMORY_BANK bank, uint offset, uint count, string password, string buffer )
+		{
+			Tag tag;
+			uint pwd;
+			RFID_RESULT result = Access( epc, password, out tag, out pwd );
+			if ( result != RFID_RESULT.SUCCESS ) return result;
+
+			string words = tag.banks[ (int)bank ];
+			if ( ( offset + count ) * 4 > words.Length ) return RFID_RESULT.INVALID_PARAMETER;
+			return Fill( buffer, words.Substring( (int)offset * 4, (int)count * 4 ) );
+		}
+
+		/// <summary>A tag the reader sees: the one whose EPC is epc (any case), any when epc is empty.</summary>
+		private static bool Sees( Tag tag, string epc )
+		{
+			return string.IsNullOrEmpty( epc ) || string.Equals( tag.banks[ 1 ], epc, StringComparison.OrdinalIgnoreCase );
+		}
+
+		/// <summary>
+		/// Finds the first tag that Sees epc, and the password (hex, up to 8 digits, empty: 0) as a number.
+		/// </summary>
+		private RFID_RESULT Access( string epc, string password, out Tag tag, out uint pwd )
+		{
+			tag = null;
+			pwd = 0;
+			if ( tags == null ) return RFID_RESULT.INVALID_HANDLE;
+			if ( password.Length > 8 || password.All( Uri.IsHexDigit ) == false ) return RFID_RESULT.INVALID_PARAMETER;
+			if ( password.Length > 0 ) pwd = Convert.ToUInt32( password, 16 );
+
+			tag = tags.Find( t => Sees( t, epc ) );
+			return tag == null ? RFID_RESULT.NO_TAG : RFID_RESULT.SUCCESS;
 		}
 
 		private void Report( RFID_CALLBACK_TYPE type, string text )

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using _Native;
@@ -16,9 +17,9 @@ namespace RFID.Tests
 {
 	public class Form1Tests
 	{
-		/// <summary>The EPCs of stubs/field.txt, as the build copies it beside the tests.</summary>
-		public static readonly string[] FieldEpcs = File.ReadAllLines( Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "field.txt" ) )
-			.Select( line => line.Split( ' ' )[ 1 ] ).ToArray();
+		/// <summary>The tags of stubs/field.txt, as the build copies it beside the tests: RESERVED, EPC, TID, USER.</summary>
+		public static readonly string[][] Field = File.ReadAllLines( Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "field.txt" ) )
+			.Select( line => line.Split( ' ' ) ).ToArray();
 
 		public static T Find<T>( Form form, string name ) where T : Control
 		{
@@ -52,17 +53,47 @@ namespace RFID.Tests
 			}
 		}
 
+		/// <summary>
+		/// Clicks Form1's button, runs job on the dialog that it opens, then closes the dialog.
+		/// </summary>
+		public static void WithDialog( Form1 main, string button, Action<Form> job )
+		{
+			Exception error = null;
+			bool shown = false;
+			EventHandler idle = null;
+			idle = ( sender, e ) =>
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault( form => form != main && form.Visible );
+				if ( dialog == null ) return;
+				Application.Idle -= idle;
+				shown = true;
+				try
+				{
+					job( dialog );
+				}
+				catch ( Exception e2 )
+				{
+					error = e2;
+				}
+				dialog.Close();
+			};
+			Application.Idle += idle;
+			Find<Button>( main, button ).PerformClick();
+			Assert.True( shown );
+			if ( error != null ) ExceptionDispatchInfo.Capture( error ).Throw();
+		}
+
 		/// <summary>Starts inventory and waits until every field tag is listed with a count above 2.</summary>
-		static ListView Inventory( Form1 form )
+		public static ListView Inventory( Form1 form )
 		{
 			ListView list = Find<ListView>( form, "listView1" );
 			Find<Button>( form, "btnInventory" ).PerformClick();
-			Assert.True( Pump( ( ) => list.Items.Count == FieldEpcs.Length
+			Assert.True( Pump( ( ) => list.Items.Count == Field.Length
 				&& list.Items.Cast<ListViewItem>().All( item => int.Parse( item.SubItems[ 1 ].Text ) > 2 ) ) );
 			return list;
 		}
 
-		static void Stop( Form1 form )
+		public static void Stop( Form1 form )
 		{
 			Button inventory = Find<Button>( form, "btnInventory" );
 			inventory.PerformClick();
@@ -89,7 +120,7 @@ namespace RFID.Tests
 			WithForm( form =>
 			{
 				ListView list = Inventory( form );
-				Assert.Equal( FieldEpcs, list.Items.Cast<ListViewItem>().Select( item => item.Text ) );
+				Assert.Equal( Field.Select( tag => tag[ 1 ] ), list.Items.Cast<ListViewItem>().Select( item => item.Text ) );
 				Assert.False( Find<Button>( form, "btnRead" ).Enabled );
 				Stop( form );
 				Assert.True( Find<Button>( form, "btnRead" ).Enabled );

@@ -1,0 +1,48 @@
+using System.Windows.Forms;
+using Xunit;
+using static RFID.Tests.Form1Tests;
+
+namespace RFID.Tests
+{
+	/// <summary>The dialogs, opened from Form1 on the selected row's tag after an inventory.</summary>
+	public class DialogTests
+	{
+		static void Set( Form dialog, string name, string text )
+		{
+			Find<Control>( dialog, name ).Text = text;
+		}
+
+		/// <summary>Clicks the dialog's button and returns the outcome that it shows.</summary>
+		static string Click( Form dialog, string button )
+		{
+			Find<Button>( dialog, button ).PerformClick();
+			return Find<Label>( dialog, "lblResult" ).Text;
+		}
+
+		/// <summary>Lists the field and selects the row of the tag at index in the field.</summary>
+		static void Select( Form1 main, int index )
+		{
+			Inventory( main ).Items[ index ].Selected = true;
+			Stop( main );
+		}
+
+		[Fact]
+		public void ReadShowsTheWordsOfTheSelectedTag( )
+		{
+			WithForm( main =>
+			{
+				Select( main, 1 );
+				WithDialog( main, "btnRead", dialog =>
+				{
+					Assert.Equal( Field[ 1 ][ 1 ], Find<TextBox>( dialog, "txtTag" ).Text );
+					Set( dialog, "cbxBank", "TID" );
+					Find<NumericUpDown>( dialog, "nudOffset" ).Value = 1;
+					Assert.Equal( "Read : SUCCESS", Click( dialog, "btnRead" ) );
+					Assert.Equal( Field[ 1 ][ 2 ].Substring( 4, 8 ), Find<TextBox>( dialog, "txtData" ).Text );
+					Set( dialog, "txtPassword", "XYZ" );
+					Assert.Equal( "Read : INVALID_PARAMETER", Click( dialog, "btnRead" ) );
+				} );
+			} );
+		}
+	}
+}
