@@ -158,6 +158,21 @@ namespace NRfidApi
 			return Fill( buffer, words.Substring( (int)offset * 4, (int)count * 4 ) );
 		}
 
+		/// <summary>Writes data, hex text of whole words, into the bank from offset.</summary>
+		public RFID_RESULT WriteMemory( string epc, MEMORY_BANK bank, uint offset, string data, string password )
+		{
+			Tag tag;
+			uint pwd;
+			RFID_RESULT result = Access( epc, password, out tag, out pwd );
+			if ( result != RFID_RESULT.SUCCESS ) return result;
+
+			string words = tag.banks[ (int)bank ];
+			if ( data.Length % 4 != 0 || data.All( Uri.IsHexDigit ) == false || offset * 4 + data.Length > words.Length )
+				return RFID_RESULT.INVALID_PARAMETER;
+			tag.banks[ (int)bank ] = words.Substring( 0, (int)offset * 4 ) + data.ToUpperInvariant() + words.Substring( (int)offset * 4 + data.Length );
+			return RFID_RESULT.SUCCESS;
+		}
+
 		/// <summary>A tag the reader sees: the one whose EPC is epc (any case), any when epc is empty.</summary>
 		private static bool Sees( Tag tag, string epc )
 		{

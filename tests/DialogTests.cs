@@ -44,5 +44,31 @@ namespace RFID.Tests
 				} );
 			} );
 		}
+
+		[Fact]
+		public void WrittenWordsReadBack( )
+		{
+			WithForm( main =>
+			{
+				Select( main, 1 );
+				WithDialog( main, "btnWrite", dialog =>
+				{
+					Set( dialog, "cbxBank", "USER" );
+					Find<NumericUpDown>( dialog, "nudOffset" ).Value = 1;
+					Set( dialog, "txtData", "BEEFCAFE" );
+					Assert.Equal( "Write : SUCCESS", Click( dialog, "btnWrite" ) );
+					Set( dialog, "txtData", "BEEFCAF" );
+					Assert.Equal( "Write : INVALID_PARAMETER", Click( dialog, "btnWrite" ) );
+				} );
+				WithDialog( main, "btnRead", dialog =>
+				{
+					Set( dialog, "cbxBank", "USER" );
+					Find<NumericUpDown>( dialog, "nudCount" ).Value = 4;
+					Assert.Equal( "Read : SUCCESS", Click( dialog, "btnRead" ) );
+					string user = Field[ 1 ][ 3 ];
+					Assert.Equal( user.Substring( 0, 4 ) + "BEEFCAFE" + user.Substring( 12, 4 ), Find<TextBox>( dialog, "txtData" ).Text );
+				} );
+			} );
+		}
 	}
 }
