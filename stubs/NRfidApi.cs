@@ -15,6 +15,7 @@ namespace NRfidApi
 	public enum RFID_READ_TYPE { AIR }
 	public enum RFID_CALLBACK_TYPE { TAG_READ_DATA_EVENT, REPLY_EVENT }
 	public enum MEMORY_BANK { RESERVED, EPC, TID, USER }
+	public enum LOCK_TYPE { UNLOCK, LOCK, PERMA_UNLOCK, PERMA_LOCK }
 
 	public struct RFIDCALLBACKDATA
 	{
@@ -30,6 +31,7 @@ namespace NRfidApi
 		private class Tag
 		{
 			public string[] banks;
+			public LOCK_TYPE[] locks = new LOCK_TYPE[ 4 ];
 		}
 
 		public SESSION_TYPE Session { get; set; } = SESSION_TYPE.SESSION1;
@@ -155,6 +157,9 @@ namespace NRfidApi
 
 			string words = tag.banks[ (int)bank ];
 			if ( ( offset + count ) * 4 > words.Length ) return RFID_RESULT.INVALID_PARAMETER;
+			LOCK_TYPE state = tag.locks[ (int)bank ];
+			if ( bank == MEMORY_BANK.RESERVED && ( state == LOCK_TYPE.LOCK || state == LOCK_TYPE.PERMA_LOCK ) && pwd != Password( tag, 8 ) )
+				return RFID_RESULT.ACCESS_DENIED;
 			return Fill( buffer, words.Substring( (int)offset * 4, (int)count * 4 ) );
 		}
 
@@ -169,8 +174,33 @@ namespace NRfidApi
 			string words = tag.banks[ (int)bank ];
 			if ( data.Length % 4 != 0 || data.All( Uri.IsHexDigit ) == false || offset * 4 + data.Length > words.Length )
 				return RFID_RESULT.INVALID_PARAMETER;
+			LOCK_TYPE state = tag.locks[ (int)bank ];
+			if ( state == LOCK_TYPE.PERMA_LOCK || state == LOCK_TYPE.LOCK && pwd != Password( tag, 8 ) ) return RFID_RESULT.ACCESS_DENIED;
 			tag.banks[ (int)bank ] = words.Substring( 0, (int)offset * 4 ) + data.ToUpperInvariant() + words.Substring( (int)offset * 4 + data.Length );
 			return RFID_RESULT.SUCCESS;
+		}
+
+		/// <summary>
+		/// Gives the bank the lock state type; the password must be the access password, and a
+		/// perma-locked or perma-unlocked bank keeps its state.
+		/// </summary>
+		public RFID_RESULT Lock( string epc, MEMORY_BANK bank, LOCK_TYPE type, string password )
+		{
+			Tag tag;
+			uint pwd;
+			RFID_RESULT result = Access( epc, password, out tag, out pwd );
+			if ( result != RFID_RESULT.SUCCESS ) return result;
+
+			LOCK_TYPE state = tag.locks[ (int)bank ];
+			if ( pwd != Password( tag, 8 ) || state == LOCK_TYPE.PERMA_LOCK || state == LOCK_TYPE.PERMA_UNLOCK ) return RFID_RESULT.ACCESS_DENIED;
+			tag.locks[ (int)bank ] = type;
+			return RFID_RESULT.SUCCESS;
+		}
+
+		/// <summary>The password at a hex digit of the RESERVED bank: 0 the kill password, 8 the access password.</summary>
+		private static uint Password( Tag tag, int at )
+		{
+			return Convert.ToUInt32( tag.banks[ 0 ].Substring( at, 8 ), 16 );
 		}
 
 		/// <summary>A tag the reader sees: the one whose EPC is epc (any case), any when epc is empty.</summary>

@@ -70,5 +70,41 @@ namespace RFID.Tests
 				} );
 			} );
 		}
+
+		[Fact]
+		public void LockedBankTakesTheAccessPasswordUntilPermaLocked( )
+		{
+			string access = Field[ 1 ][ 0 ].Substring( 8 );
+			WithForm( main =>
+			{
+				Select( main, 1 );
+				WithDialog( main, "btnLock", dialog =>
+				{
+					Set( dialog, "cbxBank", "USER" );
+					Set( dialog, "cbxAction", "LOCK" );
+					Set( dialog, "txtPassword", "1" );
+					Assert.Equal( "Lock : ACCESS_DENIED", Click( dialog, "btnLock" ) );
+					Set( dialog, "txtPassword", access );
+					Assert.Equal( "Lock : SUCCESS", Click( dialog, "btnLock" ) );
+				} );
+				WithDialog( main, "btnWrite", dialog =>
+				{
+					Set( dialog, "cbxBank", "USER" );
+					Set( dialog, "txtData", "0000" );
+					Assert.Equal( "Write : ACCESS_DENIED", Click( dialog, "btnWrite" ) );
+					Set( dialog, "txtPassword", access );
+					Assert.Equal( "Write : SUCCESS", Click( dialog, "btnWrite" ) );
+				} );
+				WithDialog( main, "btnLock", dialog =>
+				{
+					Set( dialog, "cbxBank", "USER" );
+					Set( dialog, "cbxAction", "PERMA_LOCK" );
+					Set( dialog, "txtPassword", access );
+					Assert.Equal( "Lock : SUCCESS", Click( dialog, "btnLock" ) );
+					Set( dialog, "cbxAction", "UNLOCK" );
+					Assert.Equal( "Lock : ACCESS_DENIED", Click( dialog, "btnLock" ) );
+				} );
+			} );
+		}
 	}
 }
