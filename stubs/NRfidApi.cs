@@ -32,6 +32,7 @@ namespace NRfidApi
 		{
 			public string[] banks;
 			public LOCK_TYPE[] locks = new LOCK_TYPE[ 4 ];
+			public bool killed = false;
 		}
 
 		public SESSION_TYPE Session { get; set; } = SESSION_TYPE.SESSION1;
@@ -197,16 +198,29 @@ namespace NRfidApi
 			return RFID_RESULT.SUCCESS;
 		}
 
+		/// <summary>Takes the tag out of the field when password is its kill password, and that is not 0.</summary>
+		public RFID_RESULT Kill( string epc, string password )
+		{
+			Tag tag;
+			uint pwd;
+			RFID_RESULT result = Access( epc, password, out tag, out pwd );
+			if ( result != RFID_RESULT.SUCCESS ) return result;
+
+			if ( pwd == 0 || pwd != Password( tag, 0 ) ) return RFID_RESULT.ACCESS_DENIED;
+			tag.killed = true;
+			return RFID_RESULT.SUCCESS;
+		}
+
 		/// <summary>The password at a hex digit of the RESERVED bank: 0 the kill password, 8 the access password.</summary>
 		private static uint Password( Tag tag, int at )
 		{
 			return Convert.ToUInt32( tag.banks[ 0 ].Substring( at, 8 ), 16 );
 		}
 
-		/// <summary>A tag the reader sees: the one whose EPC is epc (any case), any when epc is empty.</summary>
+		/// <summary>A tag the reader sees: not killed, and the one whose EPC is epc (any case), any when epc is empty.</summary>
 		private static bool Sees( Tag tag, string epc )
 		{
-			return string.IsNullOrEmpty( epc ) || string.Equals( tag.banks[ 1 ], epc, StringComparison.OrdinalIgnoreCase );
+			return tag.killed == false && ( string.IsNullOrEmpty( epc ) || string.Equals( tag.banks[ 1 ], epc, StringComparison.OrdinalIgnoreCase ) );
 		}
 
 		/// <summary>

@@ -106,5 +106,25 @@ namespace RFID.Tests
 				} );
 			} );
 		}
+
+		[Fact]
+		public void KilledTagLeavesTheField( )
+		{
+			WithForm( main =>
+			{
+				Select( main, 1 );
+				WithDialog( main, "btnKill", dialog =>
+				{
+					Set( dialog, "txtPassword", "1" );
+					Assert.Equal( "Kill : ACCESS_DENIED", Click( dialog, "btnKill" ) );
+					Set( dialog, "txtPassword", Field[ 1 ][ 0 ].Substring( 0, 8 ) );
+					Assert.Equal( "Kill : SUCCESS", Click( dialog, "btnKill" ) );
+				} );
+				Find<Button>( main, "btnClear" ).PerformClick();
+				Inventory( main );
+				Stop( main );
+				Assert.Equal( new[] { Field[ 0 ][ 1 ], Field[ 2 ][ 1 ] }, Rows( main ) );
+			} );
+		}
 	}
 }

@@ -18,16 +18,16 @@ namespace RFID.Tests
 	public class Form1Tests
 	{
 		/// <summary>The tags of stubs/field.txt, as the build copies it beside the tests: RESERVED, EPC, TID, USER.</summary>
-		public static readonly string[][] Field = File.ReadAllLines( Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "field.txt" ) )
+		internal static readonly string[][] Field = File.ReadAllLines( Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "field.txt" ) )
 			.Select( line => line.Split( ' ' ) ).ToArray();
 
-		public static T Find<T>( Form form, string name ) where T : Control
+		internal static T Find<T>( Form form, string name ) where T : Control
 		{
 			return (T)form.Controls.Find( name, true )[ 0 ];
 		}
 
 		/// <summary>Pumps the UI thread until done holds, for five seconds at most.</summary>
-		public static bool Pump( Func<bool> done )
+		internal static bool Pump( Func<bool> done )
 		{
 			Stopwatch watch = Stopwatch.StartNew();
 			while ( done() == false && watch.ElapsedMilliseconds < 5000 )
@@ -39,7 +39,7 @@ namespace RFID.Tests
 		}
 
 		/// <summary>Shows Form1 as Program does, runs the job, then closes the form.</summary>
-		public static void WithForm( Action<Form1> job )
+		internal static void WithForm( Action<Form1> job )
 		{
 			Form1 form = new Form1();
 			form.Show();
@@ -56,7 +56,7 @@ namespace RFID.Tests
 		/// <summary>
 		/// Clicks Form1's button, runs job on the dialog that it opens, then closes the dialog.
 		/// </summary>
-		public static void WithDialog( Form1 main, string button, Action<Form> job )
+		internal static void WithDialog( Form1 main, string button, Action<Form> job )
 		{
 			Exception error = null;
 			bool shown = false;
@@ -83,17 +83,25 @@ namespace RFID.Tests
 			if ( error != null ) ExceptionDispatchInfo.Capture( error ).Throw();
 		}
 
-		/// <summary>Starts inventory and waits until every field tag is listed with a count above 2.</summary>
-		public static ListView Inventory( Form1 form )
+		/// <summary>
+		/// Starts inventory and waits until tags are listed, each with a count above 2; every round
+		/// reports all tags, so by then each has its row.
+		/// </summary>
+		internal static ListView Inventory( Form1 form )
 		{
 			ListView list = Find<ListView>( form, "listView1" );
 			Find<Button>( form, "btnInventory" ).PerformClick();
-			Assert.True( Pump( ( ) => list.Items.Count == Field.Length
+			Assert.True( Pump( ( ) => list.Items.Count > 0
 				&& list.Items.Cast<ListViewItem>().All( item => int.Parse( item.SubItems[ 1 ].Text ) > 2 ) ) );
 			return list;
 		}
 
-		public static void Stop( Form1 form )
+		internal static string[] Rows( Form1 form )
+		{
+			return Find<ListView>( form, "listView1" ).Items.Cast<ListViewItem>().Select( item => item.Text ).ToArray();
+		}
+
+		internal static void Stop( Form1 form )
 		{
 			Button inventory = Find<Button>( form, "btnInventory" );
 			inventory.PerformClick();
@@ -119,8 +127,8 @@ namespace RFID.Tests
 		{
 			WithForm( form =>
 			{
-				ListView list = Inventory( form );
-				Assert.Equal( Field.Select( tag => tag[ 1 ] ), list.Items.Cast<ListViewItem>().Select( item => item.Text ) );
+				Inventory( form );
+				Assert.Equal( Field.Select( tag => tag[ 1 ] ), Rows( form ) );
 				Assert.False( Find<Button>( form, "btnRead" ).Enabled );
 				Stop( form );
 				Assert.True( Find<Button>( form, "btnRead" ).Enabled );
@@ -141,6 +149,7 @@ namespace RFID.Tests
 				// The rows are numbered afresh, so a new inventory lists every tag again.
 				Inventory( form );
 				Stop( form );
+				Assert.Equal( Field.Select( tag => tag[ 1 ] ), Rows( form ) );
 			} );
 		}
 
