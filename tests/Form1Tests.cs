@@ -181,7 +181,7 @@ namespace RFID.Tests
 			form.Close();
 			Assert.Null( Form1.rfid );
 			Assert.False( reader.IsRunning() );
-			Assert.Equal( RFID_RESULT.INVALID_HANDLE, reader.ReadEpc( false, RFID_READ_TYPE.AIR, null ) );
+			Assert.Equal( RFID_RESULT.INVALID_HANDLE, reader.Stop() );
 			Assert.False( worker.IsAlive );
 		}
 
