@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using _Native;
 using NRfidApi;
-using RFID;
 using Xunit;
 
 // Form1.rfid is static: one form at a time.
