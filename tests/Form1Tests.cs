@@ -126,6 +126,7 @@ namespace RFID.Tests
 		{
 			WithForm( form =>
 			{
+				Assert.True( Form1.qTags.IsSynchronized );
 				Inventory( form );
 				Assert.Equal( Field.Select( tag => tag[ 1 ] ), Rows( form ) );
 				Assert.False( Find<Button>( form, "btnRead" ).Enabled );

@@ -47,8 +47,8 @@ namespace RFID
 		/// </summary>
 		public static	RfidApi		rfid			= null;
 		/// <summary>
-		/// Filled by the reader callback and drained by threadDequeueProc. The Queue is not
-		/// synchronized, so both threads touch it without a lock.
+		/// Filled by the reader callback and drained by threadDequeueProc. The Queue is
+		/// synchronized, so both threads can touch it at once.
 		/// </summary>
 		public static	Queue		qTags			= null;
 		public static	Hashtable	htTags			= null;
@@ -252,7 +252,7 @@ namespace RFID
 			//////////////////////////////////////////////////////////////////////////////
 			// Tag buffers
 			htTags = new Hashtable();			
-			qTags = new Queue();
+			qTags = Queue.Synchronized( new Queue() );
 			
 			//////////////////////////////////////////////////////////////////////////////
 			// Worker Thread start
