@@ -333,7 +333,7 @@ namespace RFID
 			this.nudQValue.Name = "nudQValue";
 			this.nudQValue.Size = new System.Drawing.Size( 58, 24 );
 			this.nudQValue.TabIndex = 15;
-			this.nudQValue.ValueChanged += new System.EventHandler( this.numericUpDown1_ValueChanged );
+			this.nudQValue.ValueChanged += new System.EventHandler( this.nudQValue_ValueChanged );
 			// 
 			// label4
 			// 
@@ -355,7 +355,7 @@ namespace RFID
 			this.cbxPower.Name = "cbxPower";
 			this.cbxPower.Size = new System.Drawing.Size( 47, 23 );
 			this.cbxPower.TabIndex = 11;
-			this.cbxPower.SelectedIndexChanged += new System.EventHandler( this.comboBox3_SelectedIndexChanged );
+			this.cbxPower.SelectedIndexChanged += new System.EventHandler( this.cbxPower_SelectedIndexChanged );
 			// 
 			// label2
 			// 
@@ -370,7 +370,7 @@ namespace RFID
 			this.cbxTarget.Name = "cbxTarget";
 			this.cbxTarget.Size = new System.Drawing.Size( 55, 23 );
 			this.cbxTarget.TabIndex = 9;
-			this.cbxTarget.SelectedIndexChanged += new System.EventHandler( this.comboBox2_SelectedIndexChanged );
+			this.cbxTarget.SelectedIndexChanged += new System.EventHandler( this.cbxTarget_SelectedIndexChanged );
 			// 
 			// label1
 			// 
@@ -385,7 +385,7 @@ namespace RFID
 			this.cbxSession.Name = "cbxSession";
 			this.cbxSession.Size = new System.Drawing.Size( 52, 23 );
 			this.cbxSession.TabIndex = 7;
-			this.cbxSession.SelectedIndexChanged += new System.EventHandler( this.comboBox1_SelectedIndexChanged );
+			this.cbxSession.SelectedIndexChanged += new System.EventHandler( this.cbxSession_SelectedIndexChanged );
 			// 
 			// btnKill
 			// 
@@ -762,7 +762,7 @@ namespace RFID
 			new frmKill( GetSelectedTag()).ShowDialog();
 		}
 
-		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cbxSession_SelectedIndexChanged(object sender, System.EventArgs e)
 		{			
 			switch ( cbxSession.SelectedIndex ) {						
 				case 0:
@@ -780,7 +780,7 @@ namespace RFID
 			}
 		}
 
-		private void comboBox2_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cbxTarget_SelectedIndexChanged(object sender, System.EventArgs e)
 		{			
 			switch ( cbxTarget.SelectedIndex ) {						
 				case 0:
@@ -795,7 +795,7 @@ namespace RFID
 			}
 		}
 
-		private void comboBox3_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cbxPower_SelectedIndexChanged(object sender, System.EventArgs e)
 		{			
 			uint powerlevel;
 			// Convert throws if the text is not a number.
@@ -808,7 +808,7 @@ namespace RFID
 			rfid.PowerLevel = m_nMaxPower - powerlevel;
 		}
 
-		private void numericUpDown1_ValueChanged(object sender, System.EventArgs e)
+		private void nudQValue_ValueChanged(object sender, System.EventArgs e)
 		{
 			if ( rfid == null ) return;
 
