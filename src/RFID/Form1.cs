@@ -192,13 +192,10 @@ namespace RFID
 			}
 			
 			uint unMaxPower = 0;
-			uint unPowerLevel = 0;
 			int value;
 			
 			unMaxPower = rfid.MaxPwr;
 			Debug.WriteLine("nPower:" + unMaxPower );
-			
-			unPowerLevel = rfid.PowerLevel;
 
 			// A reported maximum of 0 is treated as 300, so the list falls into the "30" case.
 			if( unMaxPower == 0 ) unMaxPower = 300;
